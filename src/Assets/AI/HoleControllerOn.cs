@@ -666,6 +666,16 @@ public class HoleControllerOn : NetworkBehaviour
         m_scale = scale;
     }
 
+    private void OnTriggerEnter(Collider other)
+    {
+        ItemControllerOn item = other.GetComponent<ItemControllerOn>();
+        if (!IsOwner || item == null) return;
+        int exp = item.m_expBonus;
+        item.ClaimAndDestroy();
+        ServerClaimExp(NetworkObject, exp, m_scale);
+        ServerClaimExp();
+    }
+
     private void OnCollisionEnter(Collision collision)
     {
         if (collision.transform.GetComponent<HoleControllerOn>())

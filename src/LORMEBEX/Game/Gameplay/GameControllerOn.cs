@@ -548,6 +548,7 @@ public class GameControllerOn : NetworkBehaviour
             if (networkObject != null)
             {
                 networkObject.Despawn();
+                totalItemsEaten++;
             }
         }
     }

@@ -56,7 +56,7 @@ public class PopupClaimTreasure : Popup
         }
         else
         {
-            MainCanvas.Instance.popupNoAdsAvailable.gameObject.SetActive(true);
+            HomeManager.Instance.popupNoAdsAvailable.gameObject.SetActive(true);
             return;
         }
     }

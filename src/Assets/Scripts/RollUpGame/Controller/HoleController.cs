@@ -676,6 +676,19 @@ public class HoleController : MonoBehaviour
     }
 
 #region Collider
+    private void OnTriggerEnter(Collider other)
+    {
+        ItemController item = other.GetComponent<ItemController>();
+        if (!item || !item.gameObject.activeSelf) return;
+        int index = item.m_index;
+        m_currentExp += item.m_expBonus;
+        item.ClaimAndDestroy();
+        ClaimExp();
+        PopupGameplay popupGameplay = Singleton<MainCanvas>.Instance.popupGameplay;
+        if (index != -1) popupGameplay.itemTargets[index].ClaimItem(item.transform, () => popupGameplay.CheckClaim(index));
+        foreach (HoleController hole in FindObjectsOfType<HoleController>()) hole.RemoveItemFromList(item.transform);
+    }
+
     private void OnCollisionEnter(Collision collision)
     {
         HoleController holeController = collision.transform.GetComponent<HoleController>();

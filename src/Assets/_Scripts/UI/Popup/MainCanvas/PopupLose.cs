@@ -65,14 +65,17 @@ public class PopupLose : Popup
             Singleton<GameController>.Instance.holeController.UpSize();
             Singleton<GameController>.Instance.holeController.UpSize();
             DataSaveManager.playerSaveData.m_flash--;
+            DataSaveManager.dailyRewardSaveData.Today_UseFlash++;
         }
         if (Singleton<GameData>.Instance.isSelectBooster_2)
         {
             DataSaveManager.playerSaveData.m_addtime--;
+            DataSaveManager.dailyRewardSaveData.Today_UseAddTime++;
             var _posHole = Singleton<GameController>.Instance.holeController.transform.position;
             ObjectPoolingManager.Instance.SpawnPooling("Booster_AddTime", new Vector3(_posHole.x + 1f, _posHole.y + 5f, Random.Range(_posHole.z - 1, _posHole.z + 1)));
         }
         DataSaveManager.SavePlayerData();
+        DataSaveManager.SaveDailyRewardData();
 
         OnHide();
     }

@@ -1,0 +1,33 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class CanvasLoading : Singleton<CanvasLoading>
+{
+    [SerializeField] private GameObject GO_LoadingGamePlay;
+    [SerializeField] private GameObject GO_LoadingHome;
+    [SerializeField] private float m_timeLoading = 1f;
+
+    private void Awake()
+    {
+        KeepAcrossScenes();
+    }
+
+    public IEnumerator OpenLoadingGamePlay(Action onLoaded)
+    {
+        return OpenLoading(GO_LoadingGamePlay, onLoaded);
+    }
+
+    public IEnumerator OpenLoadingHome(Action onLoaded)
+    {
+        return OpenLoading(GO_LoadingHome, onLoaded);
+    }
+
+    private IEnumerator OpenLoading(GameObject panel, Action onLoaded)
+    {
+        if (panel) panel.SetActive(true);
+        yield return new WaitForSeconds(m_timeLoading);
+        onLoaded?.Invoke();
+        if (panel) panel.SetActive(false);
+    }
+}

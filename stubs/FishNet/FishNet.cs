@@ -1,8 +1,12 @@
 // Stand-in for FishNet (FishNet Networking): host mode in one process. The server and its clients live here; a client
-// connects only when its address and port lead to the started server. RPC attributes are markers: calls run directly.
+// connects only when its address and port lead to the started server. An RPC call is a message, as FishNet's weaver makes
+// it (here a Harmony prefix): it runs on the next frame, a TargetRpc only on its target's device, the local client.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using HarmonyLib;
 using FishNet.Connection;
 using FishNet.Managing;
 using FishNet.Managing.Client;
@@ -93,6 +97,10 @@ namespace FishNet.Managing
             ClientManager = new ClientManager(this);
         }
 
+        void Awake() => Rpc.Patch();
+        void Update() => Rpc.Deliver();
+        void OnDestroy() { foreach (var conn in ServerManager.Clients.Values) conn.IsActive = false; }
+
         public NetworkConnection ConnectPeer(string address, ushort port) => Connect(address, port, false);
 
         internal NetworkConnection Connect(string address, ushort port, bool local)
@@ -167,7 +175,7 @@ namespace FishNet.Managing.Client
         public event Action<ClientConnectionStateArgs> OnClientConnectionState;
         internal ClientManager(NetworkManager manager) { m_manager = manager; }
 
-        // Connects to the transport's address and port; the answer comes a frame later, as over a network.
+        // Connects to the transport's address and port; the answer comes after a round trip, as over a network.
         public bool StartConnection()
         {
             if (Connection.IsActive) return false;
@@ -178,7 +186,7 @@ namespace FishNet.Managing.Client
 
         IEnumerator Connect()
         {
-            yield return null;
+            yield return new WaitForSeconds(0.1f);
             Transport t = m_manager.TransportManager.Transport;
             if (m_manager.Connect(t.GetClientAddress(), t.GetPort(), true) == null)
             {
@@ -258,6 +266,48 @@ namespace FishNet.Object
     [AttributeUsage(AttributeTargets.Method)] public class TargetRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ServerAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientAttribute : Attribute { }
+
+    // The RPC messages: queued when called, delivered by the NetworkManager's next Update; a call to a despawned object is dropped.
+    internal static class Rpc
+    {
+        static readonly List<(object target, MethodBase method, object[] args)> s_calls = new();
+        static bool s_patched, s_delivering;
+
+        static bool IsRpc(MethodInfo m) => m.IsDefined(typeof(ServerRpcAttribute)) || m.IsDefined(typeof(ObserversRpcAttribute)) || m.IsDefined(typeof(TargetRpcAttribute));
+
+        internal static void Patch()
+        {
+            if (s_patched) return;
+            s_patched = true;
+            var harmony = new Harmony("FishNet.Rpc");
+            var send = new HarmonyMethod(typeof(Rpc).GetMethod(nameof(Send), BindingFlags.NonPublic | BindingFlags.Static));
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(n => n.Name == "Stubs")))
+                foreach (var m in a.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)).Where(IsRpc))
+                    harmony.Patch(m, send);
+        }
+
+        static bool Send(object __instance, object[] __args, MethodBase __originalMethod)
+        {
+            if (s_delivering) { s_delivering = false; return true; }
+            s_calls.Add((__instance, __originalMethod, (object[])__args.Clone()));
+            return false;
+        }
+
+        internal static void Deliver()
+        {
+            var calls = s_calls.ToArray();
+            s_calls.Clear();
+            foreach (var (target, method, args) in calls)
+            {
+                if (target is UnityEngine.Object o && !o) continue;
+                if (method.IsDefined(typeof(TargetRpcAttribute)) && !(args[0] is NetworkConnection conn && conn.IsLocalClient)) continue;
+                s_delivering = true;
+                try { method.Invoke(target, args); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                finally { s_delivering = false; }
+            }
+        }
+    }
 
     public class NetworkObject : MonoBehaviour
     {

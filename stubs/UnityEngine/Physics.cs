@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics module (UnityEngine.Physics, LayerMask, Collider kinds, Rigidbody, Collision, RaycastHit).
 // Kept plain: a sphere/capsule collider is a sphere of radius 0.5 * its largest lossy scale, a box is an axis-aligned box of
-// half-extents 0.5 * lossy scale, centred on the transform. Physics.Simulate reports overlaps that begin or end.
+// half-extents 0.5 * lossy scale, centred on the transform. Physics.Simulate lets bodies fall onto what is below them and reports overlaps that begin or end.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -41,6 +41,15 @@ namespace UnityEngine
             if (!IsBox) { var d = p - c; return d.magnitude <= Radius ? p : c + d.normalized * Radius; }
             var h = HalfExtents;
             return new Vector3(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y), Mathf.Clamp(p.z, c.z - h.z, c.z + h.z));
+        }
+
+        // The top of this collider straight under/over p, when p is above that top; else null.
+        internal float? Top(Vector3 p)
+        {
+            Vector3 c = Center, d = new Vector3(p.x - c.x, 0, p.z - c.z), h = HalfExtents;
+            float? top = IsBox ? (Mathf.Abs(d.x) <= h.x && Mathf.Abs(d.z) <= h.z ? c.y + h.y : (float?)null)
+                : d.magnitude <= Radius ? c.y + (float)System.Math.Sqrt(Radius * Radius - d.sqrMagnitude) : null;
+            return top <= p.y ? top : null;
         }
 
         internal static bool Overlap(Collider a, Collider b)
@@ -108,7 +117,16 @@ namespace UnityEngine
             var cols = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
             var bodies = cols.Select(c => c.attachedRigidbody).ToArray();
             foreach (var rb in bodies.Distinct())
-                if (rb && !rb.isKinematic && rb.linearVelocity != Vector3.zero) rb.transform.position += rb.linearVelocity * step;
+            {
+                if (!rb || rb.isKinematic) continue;
+                // gravity, kept plain: a body's solid collider falls onto the highest solid collider below it (none: it stays)
+                var solid = cols.FirstOrDefault(c => c.attachedRigidbody == rb && !c.isTrigger);
+                float? floor = solid ? cols.Where(c => !c.isTrigger && c.attachedRigidbody != rb).Select(c => c.Top(solid.Center)).Max() : null;
+                if (floor != null) rb.linearVelocity += new Vector3(0, -9.81f * step, 0);
+                if (rb.linearVelocity != Vector3.zero) rb.transform.position += rb.linearVelocity * step;
+                float below = floor != null ? floor.Value - (solid.Center.y - (solid.IsBox ? solid.HalfExtents.y : solid.Radius)) : 0;
+                if (below > 0) { rb.transform.position += Vector3.up * below; rb.linearVelocity = new Vector3(rb.linearVelocity.x, 0, rb.linearVelocity.z); }
+            }
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Length; i++)
                 for (int j = i + 1; j < cols.Length; j++)

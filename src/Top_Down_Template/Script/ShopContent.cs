@@ -141,7 +141,7 @@ public class ShopContent : MonoBehaviour
     public void ClaimCoinFree()
     {
         DataSaveManager.dailyRewardSaveData.m_claimCoinFreeToday++;
-        DataSaveManager.SavePlayerData();
+        DataSaveManager.SaveDailyRewardData();
         DataSaveManager.playerSaveData.m_coin += 100;
         DataSaveManager.SavePlayerData();
         Singleton<CoinManager>.Instance.UpdateUICoin();

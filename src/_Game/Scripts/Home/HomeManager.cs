@@ -54,10 +54,10 @@ public class HomeManager : Singleton<HomeManager>
             {
                 DataSaveManager.playerSaveData.isDiffFirstSession = true;
                 DataSaveManager.SavePlayerData();
-                StartCoroutine(CanvasLoading.Instance.OpenLoadingGamePlay(() => GameManager.Instance.LoadScene("GamePlay")));
+                if (this) StartCoroutine(CanvasLoading.Instance.OpenLoadingGamePlay(() => GameManager.Instance.LoadScene("GamePlay")));
             }
 
-            if (DataSaveManager.playerSaveData.m_level > 1 && DataSaveManager.dailyRewardSaveData.isShowDailyReward == false)
+            if (this && DataSaveManager.playerSaveData.m_level > 1 && DataSaveManager.dailyRewardSaveData.isShowDailyReward == false)
                 popupDailyReward.gameObject.SetActive(true);
         });
     }

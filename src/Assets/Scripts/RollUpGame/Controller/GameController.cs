@@ -21,10 +21,10 @@ public class GameController : Singleton<GameController>
 
     private HoleController m_bot;
     private readonly List<Transform> m_listItem = new List<Transform>();
-    private readonly HashSet<ItemController> m_addTimeItems = new HashSet<ItemController>();
     private float m_timeLevel = 120f;
     private float m_timeAdd = 30f; // an add-time item, a revive
     private float m_time;
+    private float m_timeUsed;
     private DateTime m_dateTimeStart;
     private bool m_isEnd;
 
@@ -119,7 +119,8 @@ public class GameController : Singleton<GameController>
         {
             DataSaveManager.playerSaveData.m_addtime--;
             DataSaveManager.dailyRewardSaveData.Today_UseAddTime++;
-            ObjectPoolingManager.Instance.SpawnPooling("Booster_AddTime", holeController.transform.position + new Vector3(1.5f, 0f, 0f));
+            Vector3 pos = holeController.transform.position; // dropped by the hole, as PopupLose does
+            ObjectPoolingManager.Instance.SpawnPooling("Booster_AddTime", new Vector3(pos.x + 1f, pos.y + 5f, UnityEngine.Random.Range(pos.z - 1, pos.z + 1)));
         }
         gameData.isSelectBooster_1 = gameData.isSelectBooster_2 = false;
         DataSaveManager.SavePlayerData();
@@ -128,7 +129,7 @@ public class GameController : Singleton<GameController>
         Gameplay.UpdatePlayerScore(currentScore);
         Gameplay.UpdateBotScore(botScore);
         m_time = m_timeLevel;
-        Gameplay.UpdateUITime(TimeText());
+        Gameplay.UpdateUITime(TimeText(m_time));
         isPlaying = isCountingTime = true;
         SetDateTimeStart();
         if (!m_bot && !Gameplay.CheckToShowTutorials() && DataSaveManager.playerSaveData.m_level == 0)
@@ -140,17 +141,13 @@ public class GameController : Singleton<GameController>
     private void Update()
     {
         if (!holeController || m_isEnd) return;
-        // an add-time item that went back to the pool was eaten
-        m_addTimeItems.RemoveWhere(x => !x);
-        int eaten = m_addTimeItems.RemoveWhere(x => !x.gameObject.activeSelf);
-        if (eaten > 0) AddTime(eaten * m_timeAdd);
-
         DateTime now = DateTime.Now;
         if (isPlaying && !isPausing && isCountingTime)
         {
-            m_time -= (float)(now - m_dateTimeStart).TotalSeconds;
-            if (m_time <= 0) m_time = 0;
-            Gameplay.UpdateUITime(TimeText());
+            float passed = Mathf.Min(m_time, (float)(now - m_dateTimeStart).TotalSeconds);
+            m_time -= passed;
+            m_timeUsed += passed;
+            Gameplay.UpdateUITime(TimeText(m_time));
             if (m_time <= 0)
             {
                 isPlaying = false;
@@ -161,18 +158,10 @@ public class GameController : Singleton<GameController>
         m_dateTimeStart = now;
     }
 
-    private string TimeText()
+    private static string TimeText(float time)
     {
-        int seconds = Mathf.CeilToInt(m_time);
+        int seconds = Mathf.CeilToInt(time);
         return (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00");
-    }
-
-    private void AddTime(float seconds)
-    {
-        bool isOut = m_time <= 0;
-        m_time += seconds;
-        Gameplay.UpdateUITime(TimeText());
-        if (isOut) OnResume();
     }
 
     public void SetDateTimeStart()
@@ -189,11 +178,6 @@ public class GameController : Singleton<GameController>
     public void OnResume()
     {
         if (!holeController || m_isEnd) return;
-        // an add-time item calls this as it is eaten: keep it, it gives its time once it is gone
-        foreach (ItemController item in FindObjectsOfType<ItemController>())
-        {
-            if (item.type == "AddTime") m_addTimeItems.Add(item);
-        }
         isPausing = false;
         if (m_time <= 0) return; // out of time: only more time plays on
         isPlaying = true;
@@ -201,9 +185,14 @@ public class GameController : Singleton<GameController>
         SetDateTimeStart();
     }
 
+    // more time (out of time, or an add-time item eaten), play on
     public void Revive()
     {
-        if (holeController) AddTime(m_timeAdd);
+        if (!holeController) return;
+        bool isOut = m_time <= 0;
+        m_time += m_timeAdd;
+        Gameplay.UpdateUITime(TimeText(m_time));
+        if (isOut) OnResume();
     }
 
     public void ReturnTimeToBooster(float seconds)
@@ -234,6 +223,6 @@ public class GameController : Singleton<GameController>
         holeController.EndGame();
         PopupWin popupWin = Singleton<MainCanvas>.Instance.popupWin;
         popupWin.gameObject.SetActive(true);
-        popupWin.OpenPopup(m_listItem.Count * 10, currentScore, TimeText());
+        popupWin.OpenPopup(m_listItem.Count * 10, currentScore, TimeText(m_timeUsed));
     }
 }

@@ -457,6 +457,7 @@ public class HoleController : MonoBehaviour
 
     public void AddTime()
     {
+        Singleton<GameController>.Instance.Revive();
         VFX_AddTime.Clear();
         VFX_AddTime.Play();
     }

@@ -108,7 +108,11 @@ public class RoomManager : MonoBehaviour
 		for (int i = 0; i < room.Players.Count; i++)
 		{
 			NetworkConnection conn = room.Players[i];
-			if (room.holeObjects.ContainsKey(conn)) continue;
+			if (room.holeObjects.TryGetValue(conn, out HoleControllerOn kept))
+			{
+				kept.transform.position = beginHolePos[i];
+				continue;
+			}
 			HoleControllerOn hole = Instantiate(holePrefab, beginHolePos[i], Quaternion.identity);
 			server.Spawn(hole.gameObject, conn, scene);
 			room.holeObjects[conn] = hole;

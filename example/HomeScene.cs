@@ -16,7 +16,7 @@ namespace Example
         static void Home()
         {
             Common();
-            // the list items the contents and the profile spawn: skins, avatars, frames (pooled), themes
+            // the list items the contents and the profile spawn (skins, avatars, frames, themes), in the scene's pool
             var ui = s_homeUI ??= new[]
             {
                 Kit.Asset("ItemSelectSkin", a =>
@@ -37,7 +37,7 @@ namespace Example
                     Kit.Set(t, "txtLockText", Kit.Add<TextMeshProUGUI>(lockGo, "txtLockText"));
                 }),
             };
-            Kit.Root("ObjectPooling").AddComponent<ObjectPoolingManager>().listPrefab.AddRange(ui.Take(3));
+            Kit.Root("ObjectPooling").AddComponent<ObjectPoolingManager>().listPrefab.AddRange(ui);
 
             var home = Kit.Root("CanvasHome").AddComponent<HomeManager>();
             Label(home, "GO_NoticeShop", "Free coins");

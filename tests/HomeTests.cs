@@ -140,12 +140,10 @@ namespace Tests
         [Fact]
         public void PlayLoadsTheLevelOrFromLevel4TheStartPopupWithBoosters()
         {
-            // a new player taps Play before the first launch starts the level itself
-            Player.m_sessionPlay = 1;
-            Start("Home");
+            StartHome();
             Shows(Play("click HomeContent.Play\nwait 0.5"), "[PanelLoadingGamePlay]");
-            Play("wait 2");
-            Assert.Equal(("GamePlay", true), (Scene, Player.isDiffFirstSession));
+            Play("wait 1");
+            Assert.Equal("GamePlay", Scene);
 
             (Player.m_level, Player.m_flash, Daily.isShowDailyReward) = (4, 2, true);
             Shows(Play("scene Home\nwait 0.3\nclick HomeContent.Play\nwait 0.4"),

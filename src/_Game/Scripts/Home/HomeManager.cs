@@ -54,10 +54,10 @@ public class HomeManager : Singleton<HomeManager>
             {
                 DataSaveManager.playerSaveData.isDiffFirstSession = true;
                 DataSaveManager.SavePlayerData();
-                if (this) StartCoroutine(CanvasLoading.Instance.OpenLoadingGamePlay(() => GameManager.Instance.LoadScene("GamePlay")));
+                StartCoroutine(CanvasLoading.Instance.OpenLoadingGamePlay(() => GameManager.Instance.LoadScene("GamePlay")));
             }
 
-            if (this && DataSaveManager.playerSaveData.m_level > 1 && DataSaveManager.dailyRewardSaveData.isShowDailyReward == false)
+            if (DataSaveManager.playerSaveData.m_level > 1 && DataSaveManager.dailyRewardSaveData.isShowDailyReward == false)
                 popupDailyReward.gameObject.SetActive(true);
         });
     }

@@ -53,7 +53,10 @@ namespace Example
                 .Select(b => Kit.Child(tutorials.gameObject, "Tutorial" + b + "Panel", false)).ToList());
             var outOfTime = main.popupOutOfTime = Kit.Add<PopupOutOfTime>(canvas, "PopupOutOfTime", false);
             Kit.Set(outOfTime, "Prefab_ItemTarget", prefabs.First(p => p.name == "ItemTargetEndGame"));
+            Wire(outOfTime, "btnPlayOn", outOfTime.PlayOn);
             var lose = main.popupLose = Kit.Add<PopupLose>(canvas, "PopupLose", false);
+            Wire(lose, "btnSelectFlash", lose.ChooseBooster_1);
+            Wire(lose, "btnSelectAddTime", lose.ChooseBooster_2);
             Part(lose, "GO_SelectedBooster_1", lose.gameObject, "SelectedFlash", false);
             Part(lose, "GO_SelectedBooster_2", lose.gameObject, "SelectedAddTime", false);
         }
@@ -65,6 +68,15 @@ namespace Example
             Kit.Set(owner, field, go);
             return go;
         }
+
+        // A button field of a component, wired to what a tap on it does.
+        static Button Wire(Component owner, string field, UnityAction tap)
+        {
+            var button = Part<Button>(owner, field, owner.gameObject, field);
+            button.onClick.AddListener(tap);
+            return button;
+        }
+
         static T Part<T>(Component owner, string field, GameObject parent, string name, bool active = true) where T : Component
         {
             var c = Kit.Add<T>(parent, name, active);
@@ -81,7 +93,7 @@ namespace Example
             return go;
         }
 
-        // A hole: kinematic body, its trigger (the mouth, twice as wide as the hole), its size text and stun bar.
+        // A hole: kinematic body, its trigger (the mouth, 2.4 times the hole's scale across), its size text and stun bar.
         static HoleController Hole(string name, Vector3 position, bool bot)
         {
             var go = Kit.Root(name);
@@ -130,8 +142,7 @@ namespace Example
         // A booster button: its lock (shown below its level), its amount, the use on tap.
         static void Booster(PopupGameplay gp, string button, string part, string amountText, int level, UnityAction use)
         {
-            var btn = Part<Button>(gp, "btn" + button, gp.gameObject, "btn" + button);
-            btn.onClick.AddListener(use);
+            var btn = Wire(gp, "btn" + button, use);
             var locked = Label(btn.gameObject, "Lock" + button, "Unlocks at level " + level);
             locked.SetActive(false);
             Kit.Set(gp, "GO_Lock_" + part, locked);

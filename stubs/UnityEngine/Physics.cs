@@ -120,11 +120,14 @@ namespace UnityEngine
             {
                 if (!rb || rb.isKinematic) continue;
                 // gravity, kept plain: a body's solid collider falls onto the highest solid collider below it (none: it stays)
-                var solid = cols.FirstOrDefault(c => c.attachedRigidbody == rb && !c.isTrigger);
-                float? floor = solid ? cols.Where(c => !c.isTrigger && c.attachedRigidbody != rb).Select(c => c.Top(solid.Center)).Max() : null;
+                int s = -1;
+                for (int k = 0; k < cols.Length && s < 0; k++) if (!cols[k].isTrigger && bodies[k] == rb) s = k;
+                float? floor = null;
+                for (int j = 0; s >= 0 && j < cols.Length; j++)
+                    if (!cols[j].isTrigger && bodies[j] != rb && cols[j].Top(cols[s].Center) is float top && !(top <= floor)) floor = top;
                 if (floor != null) rb.linearVelocity += new Vector3(0, -9.81f * step, 0);
                 if (rb.linearVelocity != Vector3.zero) rb.transform.position += rb.linearVelocity * step;
-                float below = floor != null ? floor.Value - (solid.Center.y - (solid.IsBox ? solid.HalfExtents.y : solid.Radius)) : 0;
+                float below = floor != null ? floor.Value - (cols[s].Center.y - (cols[s].IsBox ? cols[s].HalfExtents.y : cols[s].Radius)) : 0;
                 if (below > 0) { rb.transform.position += Vector3.up * below; rb.linearVelocity = new Vector3(rb.linearVelocity.x, 0, rb.linearVelocity.z); }
             }
             var now = new HashSet<(Collider, Collider)>();

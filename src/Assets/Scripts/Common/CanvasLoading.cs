@@ -13,14 +13,15 @@ public class CanvasLoading : Singleton<CanvasLoading>
         KeepAcrossScenes();
     }
 
+    // The loading runs on this kept canvas: the caller (often a popup that hides at once) may stop meanwhile.
     public IEnumerator OpenLoadingGamePlay(Action onLoaded)
     {
-        return OpenLoading(GO_LoadingGamePlay, onLoaded);
+        yield return StartCoroutine(OpenLoading(GO_LoadingGamePlay, onLoaded));
     }
 
     public IEnumerator OpenLoadingHome(Action onLoaded)
     {
-        return OpenLoading(GO_LoadingHome, onLoaded);
+        yield return StartCoroutine(OpenLoading(GO_LoadingHome, onLoaded));
     }
 
     private IEnumerator OpenLoading(GameObject panel, Action onLoaded)

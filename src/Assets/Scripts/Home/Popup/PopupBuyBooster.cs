@@ -42,7 +42,7 @@ public class PopupBuyBooster : Popup
             FirebaseManager.FireBaseLogEvent("BuyBooster_Coin_" + this.typeItem.ToString());
             DataSaveManager.playerSaveData.m_coin -= m_Price;
             Claim();
-            base.OnHide();
+            OnHide();
             
             MainCanvas.Instance.popupGameplay.UpdateAmountBooster();
 
@@ -63,7 +63,7 @@ public class PopupBuyBooster : Popup
             {
                 FirebaseManager.FireBaseLogEvent("BuyBooster_Ads_" + this.typeItem.ToString());
                 Claim();
-                base.OnHide();
+                OnHide();
                 MainCanvas.Instance.popupGameplay.UpdateAmountBooster();
             });
         }

@@ -25,6 +25,7 @@ public class MainCanvas : Singleton<MainCanvas>
     public void OpenWatchAdsToPassLevel()
     {
         popupWatchAdsToPassLevel.gameObject.SetActive(true);
+        popupWatchAdsToPassLevel.UpdateUI();
     }
  
 }

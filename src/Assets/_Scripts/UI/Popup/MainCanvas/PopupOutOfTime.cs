@@ -64,6 +64,7 @@ public class PopupOutOfTime : Popup
     private void UpdateUI()
     {
         var _popupGamePlay = Singleton<MainCanvas>.Instance.popupGameplay.itemTargets;
+        foreach (Transform old in TF_ContentTargetItem) ObjectPoolingManager.Instance.DespawnPool(old.gameObject);
         foreach (ItemTarget itemTarget in _popupGamePlay)
         {
             ItemTargetEndGame itemTargetEndGame = ObjectPoolingManager.Instance.SpawnPooling(Prefab_ItemTarget.name, transform.position).GetComponent<ItemTargetEndGame>();

@@ -6,12 +6,12 @@ public class PopupQuit : Popup
     public void Home()
     {
         Singleton<SoundManager>.Instance.PlaySoundOneShotButton(SoundType.UI_Tap);
-        SceneManager.LoadScene("HomeOnline");
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name == "GamePlay" ? "Home" : "HomeOnline");
     }
     public void Replay()
     {
         Singleton<SoundManager>.Instance.PlaySoundOneShotButton(SoundType.UI_Tap);
-        SceneManager.LoadScene("GamePlay_Test");
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
     public void Close()
     {

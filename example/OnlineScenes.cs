@@ -38,6 +38,7 @@ namespace Example
             var popup = Kit.Child(canvas, "PopupModeChoosen", false);
             Kit.Set(lobby, "popupModeChoosen", popup);
             Kit.Set(lobby, "botModePlay", OnBtn(popup, "BotModePlay", "Play"));
+            OnBtn(popup, "CloseBtn", "Close").onClick.AddListener(lobby.OnClosePopupModeChoosen); // wired in the scene, as Unity's inspector does
             var modes = new List<ButtonMode>();
             foreach (var d in new[] { BotDifficulty.Easy, BotDifficulty.Medium, BotDifficulty.Hard })
             {

@@ -13,6 +13,12 @@ using Object = UnityEngine.Object;
 
 namespace Example
 {
+    // A command that names nothing on the screen: told to the player, not logged as the game's error.
+    public class UsageException : Exception
+    {
+        public UsageException(string message) : base(message) { }
+    }
+
     public static class Program
     {
         public static void Main(string[] args)
@@ -66,6 +72,10 @@ namespace Example
                 Engine.Step();
                 return "";
             }
+            catch (UsageException e)
+            {
+                return e.Message + "\n";
+            }
             catch (Exception e)
             {
                 var inner = e is TargetInvocationException t ? t.InnerException : e;
@@ -89,9 +99,9 @@ namespace Example
             }
             var type = new[] { typeof(HomeManager).Assembly, typeof(Object).Assembly }
                 .Select(a => a.GetTypes().FirstOrDefault(t => t.Name == typeName)).FirstOrDefault(t => t != null)
-                ?? throw new ArgumentException("no component " + typeName);
+                ?? throw new UsageException("no component " + typeName);
             var all = Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ToList();
-            if (index >= all.Count) throw new ArgumentException($"no active {typeName}[{index}]");
+            if (index >= all.Count) throw new UsageException($"no active {typeName}[{index}]");
             return (all[index], member);
         }
 
@@ -163,7 +173,7 @@ namespace Example
                 lines.Add(pad + "[" + t.name + "]");
             foreach (var text in t.GetComponents<TMP_Text>()) if (text.enabled && text.text.Length > 0) lines.Add(pad + t.name + ": " + text.text);
             foreach (var text in t.GetComponents<Text>()) if (text.enabled && text.text.Length > 0) lines.Add(pad + t.name + ": " + text.text);
-            foreach (Transform child in t) Walk(child, t.parent == null && lines.Count == 0 ? depth : depth + 1, lines);
+            foreach (Transform child in t) Walk(child, depth + 1, lines);
         }
     }
 }

@@ -111,7 +111,8 @@ namespace Example
             var value = Field(target, member);
             if (value is Button button) { if (button.interactable) button.onClick.Invoke(); return; } // a tap on a disabled button does nothing
             var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .First(m => m.Name == member && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
+                ?? throw new UsageException($"no {member} with {args.Length} arguments on {path}");
             var parameters = method.GetParameters();
             var values = args.Select((a, i) => Convert(a, parameters[i].ParameterType)).ToArray();
             var result = method.Invoke(target, values);

@@ -64,6 +64,9 @@ namespace Example
             network.ServerManager.StartConnection((ushort)Kit.Get(lobby, "port"));
         }
 
+        static List<GameObject> s_onlinePrefabs;
+        static GameObject s_txtExp;
+
         static void OnlineMode()
         {
             Common();
@@ -84,17 +87,23 @@ namespace Example
             Kit.Root("ListGrid").tag = "ListGrid";
 
             var pool = Kit.Root("ObjectPooling").AddComponent<ObjectPoolingManager>();
-            foreach (var tile in new[] { "Ground", "Road" })
-                pool.listPrefabOn.Add(Kit.Asset(tile, go => { go.AddComponent<ItemGridControllerOn>(); go.AddComponent<NetworkObject>(); }));
-            foreach (var item in new[] { "Apple", "Burger", "Coin" })
-                pool.listPrefabOn.Add(Kit.Asset(item, go =>
-                {
-                    go.AddComponent<ItemControllerOn>().type = "";
-                    go.AddComponent<BoxCollider>();
-                    go.AddComponent<Rigidbody>();
-                    go.AddComponent<NetworkObject>();
-                }));
-            pool.listPrefab.Add(Kit.Asset("TxtExp", go => go.AddComponent<TxtBonusExp>()));
+            if (s_onlinePrefabs == null)
+            {
+                s_onlinePrefabs = new List<GameObject>();
+                foreach (var tile in new[] { "Ground", "Road" })
+                    s_onlinePrefabs.Add(Kit.Asset(tile, go => { go.AddComponent<ItemGridControllerOn>(); go.AddComponent<NetworkObject>(); }));
+                foreach (var item in new[] { "Apple", "Burger", "Coin" })
+                    s_onlinePrefabs.Add(Kit.Asset(item, go =>
+                    {
+                        go.AddComponent<ItemControllerOn>().type = "";
+                        go.AddComponent<BoxCollider>();
+                        go.AddComponent<Rigidbody>();
+                        go.AddComponent<NetworkObject>();
+                    }));
+                s_txtExp = Kit.Asset("TxtExp", go => go.AddComponent<TxtBonusExp>());
+            }
+            pool.listPrefabOn.AddRange(s_onlinePrefabs);
+            pool.listPrefab.Add(s_txtExp);
         }
     }
 }

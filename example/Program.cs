@@ -124,15 +124,7 @@ namespace Example
             : type == typeof(string) ? text
             : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 
-        static object Field(object target, string name)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f.GetValue(target);
-            }
-            return null;
-        }
+        static object Field(object target, string name) => Kit.FieldOf(target.GetType(), name)?.GetValue(target);
 
         static void Type(string path, string text)
         {

@@ -7,13 +7,12 @@ namespace Cinemachine
     public struct LensSettings
     {
         public float OrthographicSize;
-        public float FieldOfView;
     }
 
     // Keeps the offset it had from its Follow target when the target was given, as a follow camera does.
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public LensSettings m_Lens = new LensSettings { OrthographicSize = 5, FieldOfView = 60 };
+        public LensSettings m_Lens = new LensSettings { OrthographicSize = 5 };
         Transform follow;
         Vector3 offset;
 
@@ -45,8 +44,6 @@ namespace Lofelt.NiceVibrations
 public class FloatingJoystick : MonoBehaviour
 {
     public Vector2 Direction { get; set; }
-    public float Horizontal => Direction.x;
-    public float Vertical => Direction.y;
 }
 
 // Cartoon FX demo mover: the game only switches it off (enabled).

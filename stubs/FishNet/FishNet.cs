@@ -120,7 +120,6 @@ namespace FishNet.Managing.Server
     public class ServerManager
     {
         readonly NetworkManager m_manager;
-        int m_nextObjectId;
         public bool Started { get; private set; }
         public ushort Port { get; private set; }
         public readonly Dictionary<int, NetworkConnection> Clients = new();
@@ -140,7 +139,6 @@ namespace FishNet.Managing.Server
             NetworkObject nob = go.GetComponent<NetworkObject>();
             if (!nob) nob = go.AddComponent<NetworkObject>();
             if (nob.IsSpawned) return;
-            nob.ObjectId = m_nextObjectId++;
             nob.Owner = ownerConnection;
             nob.IsSpawned = true;
             if (scene.IsValid() && go.transform.parent == null) go.m_sceneHandle = scene.handle;
@@ -157,12 +155,6 @@ namespace FishNet.Managing.Server
             UnityEngine.Object.Destroy(nob.gameObject);
         }
 
-        internal void Disconnect(NetworkConnection conn)
-        {
-            conn.IsActive = false;
-            Clients.Remove(conn.ClientId);
-            foreach (var nob in conn.Objects.ToArray()) Despawn(nob);
-        }
     }
 }
 
@@ -194,15 +186,6 @@ namespace FishNet.Managing.Client
                 Raise(LocalConnectionState.Stopped);
             }
             else Raise(LocalConnectionState.Started);
-        }
-
-        public bool StopConnection()
-        {
-            if (!Connection.IsActive) return false;
-            Raise(LocalConnectionState.Stopping);
-            m_manager.ServerManager.Disconnect(Connection);
-            Raise(LocalConnectionState.Stopped);
-            return true;
         }
 
         void Raise(LocalConnectionState state) => OnClientConnectionState?.Invoke(new ClientConnectionStateArgs(state));
@@ -311,7 +294,6 @@ namespace FishNet.Object
 
     public class NetworkObject : MonoBehaviour
     {
-        public int ObjectId { get; internal set; } = -1;
         public NetworkConnection Owner { get; internal set; }
         [field: NonSerialized] public bool IsSpawned { get; internal set; }
         public void Despawn() => InstanceFinder.ServerManager?.Despawn(this);

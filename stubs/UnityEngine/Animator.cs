@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine.Animator: there is no animation here, so it only records the state it was told to play.
+// Stand-in for UnityEngine.Animator: there is no animation here, so playing a state does nothing.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        internal string m_state;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => m_state = stateName;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
 }

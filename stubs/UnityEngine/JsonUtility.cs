@@ -40,6 +40,5 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint = false) =>
             obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, s_settings);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
     }
 }

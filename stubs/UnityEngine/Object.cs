@@ -24,7 +24,6 @@ namespace UnityEngine
 
         // Destroy happens at the end of the frame (Unity); with a delay, after that much game time.
         public static void Destroy(Object obj, float t = 0f) { if (obj) Engine.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;

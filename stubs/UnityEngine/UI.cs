@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_calls.Remove(call);
         public void RemoveAllListeners() => m_calls.Clear();
         public void Invoke() { foreach (var c in m_calls.ToArray()) c(); }
     }
@@ -47,9 +46,8 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float m_value, m_min, m_max = 1f;
-        public float minValue { get => m_min; set { m_min = value; this.value = m_value; } }
+        float m_value, m_max = 1f;
         public float maxValue { get => m_max; set { m_max = value; this.value = m_value; } }
-        public float value { get => m_value; set => m_value = Mathf.Clamp(value, m_min, m_max); }
+        public float value { get => m_value; set => m_value = Mathf.Clamp(value, 0f, m_max); }
     }
 }

@@ -65,9 +65,6 @@ public class GameController : Singleton<GameController>
         MapData mapData = texts[0] != null ? JsonUtility.FromJson<MapData>(texts[0]) : new MapData();
         LevelData levelData = texts[1] != null ? JsonUtility.FromJson<LevelData>(texts[1]) : new LevelData();
 
-        if (!TF_ListItem) TF_ListItem = GameObject.FindGameObjectWithTag("ListItem")?.transform;
-        if (!TF_ListTileMap) TF_ListTileMap = GameObject.FindGameObjectWithTag("ListGrid")?.transform;
-
         foreach (TileData tileData in mapData.tiles)
         {
             foreach (PostionTile pos in tileData.posObject)

@@ -45,18 +45,18 @@ namespace Example
             Kit.Set(win, "list_Stars", Enumerable.Range(1, 3).Select(i => Kit.Child(stars, "StarPanel" + i)).ToList());
             Part<TextMeshProUGUI>(win, "txtTime", Part(win, "GO_Time", win.gameObject, "Time"), "txtTime");
             Part<Text>(win, "txtCoin", Part(win, "GO_CoinBar", win.gameObject, "CoinBar"), "txtCoin");
-            Kit.Set(win, "GO_ButtonContinue", Label(win.gameObject, "BtnContinue", "Continue"));
-            Kit.Set(win, "GO_ButtonX2", Label(win.gameObject, "BtnX2", "x2"));
+            Kit.Set(win, "GO_ButtonContinue", LabeledButton(win.gameObject, "BtnContinue", "Continue").gameObject);
+            Kit.Set(win, "GO_ButtonX2", LabeledButton(win.gameObject, "BtnX2", "x2").gameObject);
 
             var tutorials = main.popupTutorials = Kit.Add<PopupTutorials>(canvas, "PopupTutorials", false);
             Kit.Set(tutorials, "GO_Tutorials", new[] { "UpSize", "Magnet", "Indicator", "Freeze" }
                 .Select(b => Kit.Child(tutorials.gameObject, "Tutorial" + b + "Panel", false)).ToList());
             var outOfTime = main.popupOutOfTime = Kit.Add<PopupOutOfTime>(canvas, "PopupOutOfTime", false);
             Kit.Set(outOfTime, "Prefab_ItemTarget", prefabs.First(p => p.name == "ItemTargetEndGame"));
-            Wire(outOfTime, "btnPlayOn", outOfTime.PlayOn);
+            Btn(outOfTime, "btnPlayOn", outOfTime.PlayOn);
             var lose = main.popupLose = Kit.Add<PopupLose>(canvas, "PopupLose", false);
-            Wire(lose, "btnSelectFlash", lose.ChooseBooster_1);
-            Wire(lose, "btnSelectAddTime", lose.ChooseBooster_2);
+            Btn(lose, "btnSelectFlash", lose.ChooseBooster_1);
+            Btn(lose, "btnSelectAddTime", lose.ChooseBooster_2);
             Part(lose, "GO_SelectedBooster_1", lose.gameObject, "SelectedFlash", false);
             Part(lose, "GO_SelectedBooster_2", lose.gameObject, "SelectedAddTime", false);
         }
@@ -69,14 +69,6 @@ namespace Example
             return go;
         }
 
-        // A button field of a component, wired to what a tap on it does.
-        static Button Wire(Component owner, string field, UnityAction tap)
-        {
-            var button = Part<Button>(owner, field, owner.gameObject, field);
-            button.onClick.AddListener(tap);
-            return button;
-        }
-
         static T Part<T>(Component owner, string field, GameObject parent, string name, bool active = true) where T : Component
         {
             var c = Kit.Add<T>(parent, name, active);
@@ -84,14 +76,6 @@ namespace Example
             return c;
         }
 
-        // A button with its label.
-        static GameObject Label(GameObject parent, string name, string text)
-        {
-            var go = Kit.Child(parent, name);
-            go.AddComponent<Button>();
-            go.AddComponent<TextMeshProUGUI>().text = text;
-            return go;
-        }
 
         // A hole: kinematic body, its trigger (the mouth, 2.4 times the hole's scale across), its size text and stun bar.
         static HoleController Hole(string name, Vector3 position, bool bot)
@@ -135,15 +119,15 @@ namespace Example
             Part<TextMeshProUGUI>(gp, "txtBotScore", score, "txtBotScore");
             var result = Part(gp, "GO_ResultPanel", go, "ResultPanel", false);
             Part<TextMeshProUGUI>(gp, "txtResultPopup", result, "txtResultPopup");
-            Kit.Set(gp, "btnRetry", Label(result, "BtnRetry", "Retry").GetComponent<Button>());
+            Kit.Set(gp, "btnRetry", LabeledButton(result, "BtnRetry", "Retry"));
             return gp;
         }
 
         // A booster button: its lock (shown below its level), its amount, the use on tap.
         static void Booster(PopupGameplay gp, string button, string part, string amountText, int level, UnityAction use)
         {
-            var btn = Wire(gp, "btn" + button, use);
-            var locked = Label(btn.gameObject, "Lock" + button, "Unlocks at level " + level);
+            var btn = Btn(gp, "btn" + button, use);
+            var locked = LabeledButton(btn.gameObject, "Lock" + button, "Unlocks at level " + level).gameObject;
             locked.SetActive(false);
             Kit.Set(gp, "GO_Lock_" + part, locked);
             Part<TextMeshProUGUI>(gp, amountText, Part(gp, "GO_Amount_" + part, btn.gameObject, "Amount" + button), amountText);

@@ -159,12 +159,7 @@ namespace Example
         }
 
         // A hidden popup of the given type, set on the owner's field.
-        static T Popup<T>(Component owner, string field) where T : Popup
-        {
-            var popup = Kit.Add<T>(owner.gameObject, field, false);
-            Kit.Set(owner, field, popup);
-            return popup;
-        }
+        static T Popup<T>(Component owner, string field) where T : Popup => Part<T>(owner, field, owner.gameObject, field, false);
 
         // A button (on the owner's field, when named) whose tap runs the action.
         static Button Btn(Component owner, string field, UnityAction click)

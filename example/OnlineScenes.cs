@@ -10,13 +10,6 @@ namespace Example
 {
     public static partial class Scenes
     {
-        static Button OnBtn(GameObject parent, string name, string label, bool active = true)
-        {
-            var b = Kit.Add<Button>(parent, name, active);
-            b.gameObject.AddComponent<TextMeshProUGUI>().text = label;
-            return b;
-        }
-
         static void HomeOnline()
         {
             Common();
@@ -25,24 +18,24 @@ namespace Example
             Kit.Set(lobby, "canvasLobbyObject", canvas);
             Kit.Set(lobby, "ipAddress", "127.0.0.1");
             Kit.Set(lobby, "notify", Kit.Add<TextMeshProUGUI>(canvas, "Notify"));
-            Kit.Set(lobby, "playBtn", OnBtn(canvas, "PlayBtn", "Play Online"));
+            Kit.Set(lobby, "playBtn", LabeledButton(canvas, "PlayBtn", "Play Online"));
             Kit.Set(lobby, "ipAddressInputField", Kit.Add<TMP_InputField>(canvas, "IpAddress"));
             Kit.Set(lobby, "portInputField", Kit.Add<TMP_InputField>(canvas, "Port"));
-            Kit.Set(lobby, "playBotBtn", OnBtn(canvas, "PlayBotBtn", "Play vs Bot"));
+            Kit.Set(lobby, "playBotBtn", LabeledButton(canvas, "PlayBotBtn", "Play vs Bot"));
             var room = Kit.Child(canvas, "RoomPanel", false);
             Kit.Set(lobby, "roomPanel", room);
             Kit.Set(lobby, "roomInputField", Kit.Add<TMP_InputField>(room, "RoomName"));
-            Kit.Set(lobby, "createRoomBtn", OnBtn(room, "CreateRoomBtn", "Create Room"));
-            Kit.Set(lobby, "joinRoomBtn", OnBtn(room, "JoinRoomBtn", "Join Room"));
-            Kit.Set(lobby, "leaveRoomBtn", OnBtn(canvas, "LeaveRoomBtn", "Leave Room", false));
+            Kit.Set(lobby, "createRoomBtn", LabeledButton(room, "CreateRoomBtn", "Create Room"));
+            Kit.Set(lobby, "joinRoomBtn", LabeledButton(room, "JoinRoomBtn", "Join Room"));
+            Kit.Set(lobby, "leaveRoomBtn", LabeledButton(canvas, "LeaveRoomBtn", "Leave Room", false));
             var popup = Kit.Child(canvas, "PopupModeChoosen", false);
             Kit.Set(lobby, "popupModeChoosen", popup);
-            Kit.Set(lobby, "botModePlay", OnBtn(popup, "BotModePlay", "Play"));
-            OnBtn(popup, "CloseBtn", "Close").onClick.AddListener(lobby.OnClosePopupModeChoosen); // wired in the scene, as Unity's inspector does
+            Kit.Set(lobby, "botModePlay", LabeledButton(popup, "BotModePlay", "Play"));
+            LabeledButton(popup, "CloseBtn", "Close").onClick.AddListener(lobby.OnClosePopupModeChoosen); // wired in the scene, as Unity's inspector does
             var modes = new List<ButtonMode>();
             foreach (var d in new[] { BotDifficulty.Easy, BotDifficulty.Medium, BotDifficulty.Hard })
             {
-                var b = OnBtn(popup, "Btn" + d, d.ToString());
+                var b = LabeledButton(popup, "Btn" + d, d.ToString());
                 modes.Add(new ButtonMode { btn = b, bgBtn = b.gameObject.AddComponent<Image>(), difficult = d });
             }
             Kit.Set(lobby, "buttonModes", modes);
@@ -76,7 +69,7 @@ namespace Example
             var result = Kit.Child(ui.gameObject, "PopupResult");
             Kit.Set(ui, "popupResult", result);
             Kit.Set(ui, "txtResult", Kit.Add<TextMeshProUGUI>(result, "Result"));
-            Kit.Set(ui, "retryBtn", OnBtn(result, "RetryBtn", "Retry"));
+            Kit.Set(ui, "retryBtn", LabeledButton(result, "RetryBtn", "Retry"));
             Kit.Add<FloatingJoystick>(ui.gameObject, "Joystick");
 
             var cam = Kit.Root("Main Camera");

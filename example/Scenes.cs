@@ -1,6 +1,7 @@
 // Every scene the game loads, built in code as its Unity scene holds it.
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -16,6 +17,14 @@ namespace Example
         }
 
         static bool s_assetsMade;
+
+        // A button with its label.
+        static Button LabeledButton(GameObject parent, string name, string label, bool active = true)
+        {
+            var button = Kit.Add<Button>(parent, name, active);
+            button.gameObject.AddComponent<TextMeshProUGUI>().text = label;
+            return button;
+        }
 
         // The managers that live across scenes, made by the first scene that loads; the hole skins' prefabs.
         static void Common()

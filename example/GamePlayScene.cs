@@ -123,11 +123,11 @@ namespace Example
             return gp;
         }
 
-        // A booster button: its lock (shown below its level), its amount, the use on tap.
+        // A booster button: its lock (shown below its saved level, labelled with the level as the game shows it), its amount, the use on tap.
         static void Booster(PopupGameplay gp, string button, string part, string amountText, int level, UnityAction use)
         {
             var btn = Btn(gp, "btn" + button, use);
-            var locked = LabeledButton(btn.gameObject, "Lock" + button, "Unlocks at level " + level).gameObject;
+            var locked = LabeledButton(btn.gameObject, "Lock" + button, "Unlocks at level " + (level + 1)).gameObject;
             locked.SetActive(false);
             Kit.Set(gp, "GO_Lock_" + part, locked);
             Part<TextMeshProUGUI>(gp, amountText, Part(gp, "GO_Amount_" + part, btn.gameObject, "Amount" + button), amountText);

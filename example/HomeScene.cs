@@ -80,6 +80,8 @@ namespace Example
             Btn(main, "btnLevelChest", home.OpenLevelChest);
             Btn(main, "btnStarChest", home.OpenStarChest);
             var startLevel = Popup<PopupStartLevel>(main, "popupStartLevel");
+            Btn(startLevel, "btnSelectFlash", startLevel.ChooseBooster_1);
+            Btn(startLevel, "btnSelectAddTime", startLevel.ChooseBooster_2);
             Kit.Set(startLevel, "sprsPopup", Enumerable.Range(0, 4).Select(_ => new Sprite()).ToList());
             Kit.Set(startLevel, "sprsButton", Enumerable.Range(0, 4).Select(_ => new Sprite()).ToList());
             Label(startLevel, "GO_SelectedBooster_1", "Selected", null, false);

@@ -70,6 +70,7 @@ namespace Example
             Kit.Set(ui, "popupResult", result);
             Kit.Set(ui, "txtResult", Kit.Add<TextMeshProUGUI>(result, "Result"));
             Kit.Set(ui, "retryBtn", LabeledButton(result, "RetryBtn", "Retry"));
+            Kit.Set(ui, "homeBtn", LabeledButton(ui.gameObject, "HomeBtn", "Home"));
             Kit.Add<FloatingJoystick>(ui.gameObject, "Joystick");
 
             var cam = Kit.Root("Main Camera");

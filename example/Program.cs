@@ -149,12 +149,13 @@ namespace Example
             return "";
         }
 
-        // The screen: each active popup or panel, and each active text with its value.
+        // The screen: each active popup or panel, and each active text with its value; online, only the scenes the player's device is in.
         public static string Show()
         {
             var lines = new List<string>();
+            var network = Object.FindFirstObjectByType<FishNet.Managing.NetworkManager>();
             foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-                Walk(root, 0, lines);
+                if (!network || network.SceneManager.IsShownTo(network.ClientManager.Connection, root.gameObject.scene.name)) Walk(root, 0, lines);
             return string.Join("\n", lines) + "\n";
         }
 

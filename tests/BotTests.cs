@@ -14,6 +14,7 @@ namespace Tests
         static HoleController Mine => Object.FindObjectsOfType<HoleController>().Single(h => !h.isBot);
         static List<ItemController> Items => Object.FindObjectsOfType<ItemController>().ToList();
         static Vector3 At(float x, float z) => new Vector3(x, 0.3f, z);
+        static bool Stunned(HoleController hole) => ((Component)Kit.Get(hole, "imgSliderStun")).gameObject.activeSelf;
 
         // From the lobby to the match at that difficulty, up to the frame that lays the level out (the bot has not picked yet).
         string StartMatch(string difficulty)
@@ -171,6 +172,16 @@ namespace Tests
             screen = Play("wait 0.02");
             Assert.Contains($"Your score: {count * 5}", screen);
             Assert.Contains("txtResultPopup: It's a Draw!", screen);
+
+            // What the bot swallows acts on the bot: a bomb stuns it; a coin or a gift gives the player nothing.
+            Player.m_level = 4; // Level_5: bombs, coins, gifts
+            int coins = Player.m_coin;
+            Play("scene GamePlay_Test\nwait 0.04");
+            Feed(Bot, Items.Where(i => i.type != ""));
+            screen = Play("wait 0.02");
+            Assert.Equal((true, false), (Stunned(Bot), Stunned(Mine)));
+            Assert.Equal(coins, Player.m_coin);
+            Assert.DoesNotContain("Claim", screen);
 
             // The quit popup's Home: back to the lobby.
             screen = Play("click MainCanvas.OpenPopupSetting\nclick PopupSetting.Home\nclick PopupQuit.Home\nwait 0.1");

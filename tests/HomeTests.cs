@@ -120,7 +120,7 @@ namespace Tests
             Hides(screen, "[popupRefillLive]");
             (Player.m_life, Player.m_coin) = (0, 2500);
             Hides(Play("click HomeContent.ClickPlusLife\nwait 0.4"), "GO_Buy_Disable");
-            Play("click PopupRefillLive.BuyByCoin\nwait 0.4");
+            Shows(Play("click PopupRefillLive.BuyByCoin\nwait 0.4"), "Coins: 500");
             Assert.Equal((5, 500), (Player.m_life, Player.m_coin));
 
             // at 0 lives the home tab offers 15 minutes of unlimited lives, counted down, then the count is back
@@ -150,7 +150,9 @@ namespace Tests
                 "[popupStartLevel]", "txtLevel: Level 5", "txtAmountFlash: 2", "txtAmountAddTime: 0");
             var popup = All<PopupStartLevel>()[0];
             Assert.Equal((true, false), (Interactable(popup, "btnSelectFlash"), Interactable(popup, "btnSelectAddTime")));
-            Shows(Play("click PopupStartLevel.ChooseBooster_1"), "GO_SelectedBooster_1: Selected");
+            var screen = Play("click PopupStartLevel.btnSelectFlash\nclick PopupStartLevel.btnSelectAddTime");
+            Shows(screen, "GO_SelectedBooster_1: Selected");
+            Hides(screen, "GO_SelectedBooster_2");
             Assert.Equal("Home", Scene);
             Play("click PopupStartLevel.Play\nwait 1.1");
             Assert.Equal(("GamePlay", 1), (Scene, Player.m_flash));
@@ -364,11 +366,12 @@ namespace Tests
         {
             Shows(StartHome("wait 0.3\nclick HomeManager.OpenSetting\nwait 0.4\nclick PopupSetting.BtnClickMusic\nclick PopupSetting.BtnClickSound\nclick PopupSetting.BtnClickVibration"),
                 "GO_IconOFF_Music: Music off", "GO_IconOFF_Sound: Sound off", "GO_IconOFF_Vibration: Vibration off");
-            Assert.Contains(log, l => l.StartsWith("[Audio] pause"));
+            Assert.Equal("[Audio] play Sounds/BGM_Home (loop)", log.First(l => l.StartsWith("[Audio]")));
+            Assert.Contains("[Audio] pause Sounds/BGM_Home", log);
             log.Clear();
             Hides(Play("click PopupSetting.RestorePurchase\nclick PopupSetting.BtnClickMusic"), "Music off");
             Assert.Contains("[Billing] restore: nothing to restore", log);
-            Assert.Contains(log, l => l.StartsWith("[Audio] unpause"));
+            Assert.Contains("[Audio] unpause Sounds/BGM_Home", log);
             Assert.DoesNotContain(log, l => l.Contains("UI_Tap"));
             DataSaveManager.Load();
             var config = DataSaveManager.configSetting;

@@ -185,7 +185,7 @@ namespace Tests
             Play("click PopupWin.Continue\nwait 1.5");
             Assert.Equal("Burger", Hud.itemTargets.Single().m_ID);
 
-            // level 2, only the targets: 60 of 210 points, 1 star; x2 needs a video, then home adds twice the level's coins
+            // level 2, only the targets: 60 of 210 points, 1 star; x2 needs a video, then home adds level 1's coins and twice level 2's
             FeedAll("Burger");
             screen = Play("wait 4");
             Assert.Single(Enumerable.Range(1, 3), i => screen.Contains("[StarPanel" + i + "]"));
@@ -195,7 +195,7 @@ namespace Tests
             int coins = Player.m_coin;
             Play("ads on\nclick PopupWin.X2Reward\nwait 3");
             Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<HomeManager>());
-            Assert.Equal(coins + 2 * GameData.Instance.cSVLevelData[1].Coin, Player.m_coin);
+            Assert.Equal(coins + GameData.Instance.cSVLevelData[0].Coin + 2 * GameData.Instance.cSVLevelData[1].Coin, Player.m_coin);
             NoErrors();
         }
 
@@ -205,6 +205,7 @@ namespace Tests
             // below level 2 every booster is locked: a tap does nothing
             var screen = StartLevel(1, "wait 0.1\nclick PopupGameplay.btnUpSize");
             Assert.Equal(4, screen.Split("Unlocks at level").Length - 1);
+            Assert.Contains("LockUpSize: Unlocks at level 3", screen); // saved level 2, shown as level 3
             Assert.DoesNotContain("txtAmount", screen.Replace("txtAmount: ", ""));
             Assert.False(Hole.isUpSize);
 
@@ -309,11 +310,14 @@ namespace Tests
             Assert.True(Level.isPlaying);
             var daily = DataSaveManager.dailyRewardSaveData;
             Assert.Equal((0, 0, 1, 1), (Player.m_flash, Player.m_addtime, daily.Today_UseFlash, daily.Today_UseAddTime));
-            // the second loss: none left to choose; the watch-ads-to-pass popup; Replay spends a life and plays the level again
+            // the second loss: none left to choose, the choice spent; Play without add-time: still out of time
             screen = Lose();
             Assert.Contains("txtWatchAds: 0/3", screen);
             Assert.False(Kit.Get(Canvas.popupLose, "btnSelectFlash") is UnityEngine.UI.Button { interactable: true });
-            screen = Play("click PopupWatchAdsToPassLevel.Close\nclick PopupLose.btnSelectFlash\nclick PopupLose.Replay\nwait 1.5");
+            Assert.Contains("[PopupOutOfTime]", Play("click PopupWatchAdsToPassLevel.Close\nclick PopupLose.btnSelectFlash\nclick PopupLose.Play\nwait 0.5"));
+            Assert.Equal((0, 0, 1, 1), (Player.m_flash, Player.m_addtime, daily.Today_UseFlash, daily.Today_UseAddTime));
+            // the watch-ads-to-pass popup; Replay spends a life and plays the level again
+            screen = Play("click PopupOutOfTime.Close\nwait 0.5\nclick PopupWatchAdsToPassLevel.Close\nclick PopupLose.Replay\nwait 1.5");
             Assert.Equal(1, Player.m_life);
             Assert.Contains("txtTimeCount: 02:00", screen);
             Assert.Contains("Size: Size 1", screen);

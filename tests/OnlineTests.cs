@@ -21,19 +21,19 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayConnectsToTheSetAddressOrSaysDisconnected()
+        public void PlayConnectsToTheTypedAddressAndPortOrSaysDisconnected()
         {
             Start("HomeOnline");
             var lobby = Object.FindFirstObjectByType<HomeOnMn>();
-            Kit.Set(lobby, "port", (ushort)9998);
-            Assert.Contains("Notify: Connecting...", Play("click HomeOnMn.playBtn"));
-            var screen = Play("wait 0.2");
+            Assert.Contains("Notify: Connecting...", Play("type HomeOnMn.ipAddressInputField 10.1.2.3\nclick HomeOnMn.playBtn"));
+            Assert.Contains("Notify: Disconnected from Server!", Play("wait 0.2")); // the setting's port, the typed address
+            var screen = Play("type HomeOnMn.ipAddressInputField 127.0.0.1\ntype HomeOnMn.portInputField 9998\nclick HomeOnMn.playBtn\nwait 0.2");
             Assert.Contains("Notify: Disconnected from Server!", screen);
             Assert.Contains("PlayBtn", screen);
             Assert.DoesNotContain("[RoomPanel]", screen);
+            Assert.True(((Component)Kit.Get(lobby, "portInputField")).gameObject.activeSelf);
 
-            Kit.Set(lobby, "port", (ushort)9999);
-            screen = Play("click HomeOnMn.playBtn\nwait 0.2");
+            screen = Play("type HomeOnMn.portInputField 9999\nclick HomeOnMn.playBtn\nwait 0.2");
             Assert.Contains("Notify: Connected to Server!", screen);
             Assert.Contains("[RoomPanel]", screen);
             Assert.DoesNotContain("PlayBtn", screen);
@@ -80,6 +80,14 @@ namespace Tests
             screen = Play("wait 28");
             Assert.Contains("Time: 00:00", screen);
             Assert.Contains("Result: DRAW!", screen);
+
+            // Home leaves the room: the lobby again, the other player's hole waits in it alone; joining it again plays on
+            screen = Play("click UIRender.homeBtn\nwait 0.5");
+            Assert.Contains("[LobbyPanel]", screen);
+            Assert.DoesNotContain("HomeBtn", screen);
+            Assert.Single(RoomManager.Instance.GetRoomById("duel").Players);
+            Assert.DoesNotContain(Object.FindObjectsOfType<HoleControllerOn>(), h => h.IsOwner);
+            Assert.Contains("Notification: Game Start!", Play("click HomeOnMn.joinRoomBtn\nwait 1"));
             NoErrors();
         }
 

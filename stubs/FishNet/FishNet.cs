@@ -239,6 +239,9 @@ namespace FishNet.Managing.Scened
                 USceneManager.UnloadSceneAsync(lookup.Name);
             }
         }
+
+        // Host API: whether that connection's device shows the scene (one loaded for connections stays on the server for the others).
+        public bool IsShownTo(NetworkConnection conn, string scene) => scene == null || !m_sceneConnections.TryGetValue(scene, out var set) || set.Contains(conn);
     }
 }
 

@@ -34,6 +34,7 @@ namespace UnityEngine
 
         public Transform transform => m_transform;
         public GameObject gameObject => this;
+        public Scene scene => new Scene(m_sceneHandle);
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => m_activeSelf && !m_destroyed && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
         internal bool isAsset => m_transform.root.gameObject.m_assetRoot;

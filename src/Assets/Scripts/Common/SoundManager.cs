@@ -30,6 +30,7 @@ public class SoundManager : Singleton<SoundManager>
         if (!musicSource) musicSource = gameObject.AddComponent<AudioSource>();
         if (!sfxSource) sfxSource = gameObject.AddComponent<AudioSource>();
         musicSource.loop = true;
+        PlayBackgroundMusic(SoundType.BGM_Home);
     }
 
     private static AudioClip GetClip(SoundType type)

@@ -83,6 +83,7 @@ public class HomeManager : Singleton<HomeManager>
         {
             GameData.Instance.isWin = false;
             DataSaveManager.playerSaveData.m_coin += GameData.Instance.m_coinBonusLevel;
+            GameData.Instance.m_coinBonusLevel = 0;
             DataSaveManager.SavePlayerData();
 
             CoinManager.Instance.SpawnCoin(15);

@@ -683,7 +683,12 @@ public class HoleController : MonoBehaviour
         if (!item || !item.gameObject.activeSelf) return;
         int index = item.m_index;
         m_currentExp += item.m_expBonus;
-        item.ClaimAndDestroy();
+        if (isBot && item.type != "") // what the bot swallows acts on the bot: a bomb stuns it, the rest only leaves the map
+        {
+            if (item.type == "Bomb") StunByBomb();
+            ObjectPoolingManager.Instance.DespawnPool(item.gameObject);
+        }
+        else item.ClaimAndDestroy();
         ClaimExp();
         PopupGameplay popupGameplay = Singleton<MainCanvas>.Instance.popupGameplay;
         if (index != -1) popupGameplay.itemTargets[index].ClaimItem(item.transform, () => popupGameplay.CheckClaim(index));

@@ -113,7 +113,7 @@ public class PopupWin : Popup
 
     public void Continue()
     {
-        Singleton<GameData>.Instance.m_coinBonusLevel = Singleton<GameData>.Instance.cSVLevelData[Singleton<GameData>.Instance.m_currentLevel - 1].Coin;
+        Singleton<GameData>.Instance.m_coinBonusLevel += Singleton<GameData>.Instance.cSVLevelData[Singleton<GameData>.Instance.m_currentLevel - 1].Coin;
         Next();
     }
 
@@ -123,7 +123,7 @@ public class PopupWin : Popup
             AdsManager.instance.ShowAds(AdsNetwork.Applovin, AdsType.RewardVideo, AdditionAdsType.General, () =>
             {
                 FirebaseManager.FireBaseLogEvent("Ads_X2EndGame");
-                Singleton<GameData>.Instance.m_coinBonusLevel = Singleton<GameData>.Instance.cSVLevelData[Singleton<GameData>.Instance.m_currentLevel - 1].Coin * 2;
+                Singleton<GameData>.Instance.m_coinBonusLevel += Singleton<GameData>.Instance.cSVLevelData[Singleton<GameData>.Instance.m_currentLevel - 1].Coin * 2;
                 Next();
             }, null);
         }

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The online match's screen: time, both scores, notifications and the result with its retry button.
+// The online match's screen: time, both scores, notifications, the result with its retry button, and the home button.
 public class UIRender : MonoBehaviour
 {
 	[SerializeField] private TextMeshProUGUI txtTime;
@@ -14,12 +14,15 @@ public class UIRender : MonoBehaviour
 	[SerializeField] private GameObject popupResult;
 	[SerializeField] private TextMeshProUGUI txtResult;
 	[SerializeField] private Button retryBtn;
+	[SerializeField] private Button homeBtn;
 	private Tween tweenNotification;
 
 	private void Awake()
 	{
 		retryBtn.onClick.RemoveAllListeners();
 		retryBtn.onClick.AddListener(OnRetryClick);
+		homeBtn.onClick.RemoveAllListeners();
+		homeBtn.onClick.AddListener(OnHomeClick);
 		popupResult.SetActive(false);
 		txtNotification.gameObject.SetActive(false);
 	}
@@ -64,5 +67,11 @@ public class UIRender : MonoBehaviour
 	{
 		ShowWaitNotification();
 		GameControllerOn.Instance.RequestRetryServerRpc(InstanceFinder.ClientManager.Connection);
+	}
+
+	// Leaves the room, back to the lobby.
+	private void OnHomeClick()
+	{
+		InstanceFinder.ClientManager.Connection.FirstObject.GetComponent<PlayerNetwork>().LeaveRoomServerRpc(true);
 	}
 }

@@ -74,6 +74,10 @@ public class PopupLose : Popup
             var _posHole = Singleton<GameController>.Instance.holeController.transform.position;
             ObjectPoolingManager.Instance.SpawnPooling("Booster_AddTime", new Vector3(_posHole.x + 1f, _posHole.y + 5f, Random.Range(_posHole.z - 1, _posHole.z + 1)));
         }
+        else Singleton<MainCanvas>.Instance.popupOutOfTime.gameObject.SetActive(true); // no time given: still out of time
+        Singleton<GameData>.Instance.isSelectBooster_1 = Singleton<GameData>.Instance.isSelectBooster_2 = false;
+        GO_SelectedBooster_1.SetActive(false);
+        GO_SelectedBooster_2.SetActive(false);
         DataSaveManager.SavePlayerData();
         DataSaveManager.SaveDailyRewardData();
 

@@ -38,6 +38,7 @@ public class PopupRefillLive : Popup
             FirebaseManager.FireBaseLogEvent("Buy_Coin_RefillLife");
             DataSaveManager.playerSaveData.m_coin -= m_price;
             DataSaveManager.SavePlayerData();
+            Singleton<CoinManager>.Instance.UpdateUICoin();
             AddLifes();
         }
     }

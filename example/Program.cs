@@ -90,6 +90,7 @@ namespace Example
         static (Component target, string member) Find(string path)
         {
             int dot = path.LastIndexOf('.');
+            if (dot < 0) throw new UsageException("usage: <Component>[n].<member>");
             string typeName = path.Substring(0, dot), member = path.Substring(dot + 1);
             int index = 0, open = typeName.IndexOf('[');
             if (open >= 0)
@@ -109,7 +110,7 @@ namespace Example
         {
             var (target, member) = Find(path);
             var value = Field(target, member);
-            if (value is Button button) { if (button.interactable) button.onClick.Invoke(); return; } // a tap on a disabled button does nothing
+            if (value is Button button) { if (button.interactable && button.gameObject.activeInHierarchy) button.onClick.Invoke(); return; } // a tap on a disabled or hidden button does nothing
             var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
                 ?? throw new UsageException($"no {member} with {args.Length} arguments on {path}");

@@ -107,9 +107,11 @@ namespace Tests
             (Player.m_life, Player.m_coin, Player.m_dateTimebonusLife) = (2, 1500, DateTime.Now.AddMinutes(-65).ToString());
             var screen = StartHome();
             Shows(screen, "txtAmountLife: 4");
-            Assert.Matches("txtTimeLife: (29:5\\d|30:00)", screen);
+            Assert.Matches("txtTimeLife: (24:5\\d|25:00)", screen); // the 5 minutes past the second life count toward the next
             (Player.m_life, Player.m_dateTimebonusLife) = (1, DateTime.Now.AddHours(-5).ToString());
             Shows(Play("wait 0.1"), "txtAmountLife: 5", "txtTimeLife: Full");
+            (Player.m_life, Player.m_dateTimebonusLife) = (3, ""); // no wait running: it starts
+            Assert.Matches("txtTimeLife: (29:5\\d|30:00)", Play("wait 0.1"));
 
             // no lives: Play opens the refill; too few coins keep the buy button off; a video gives 5
             Player.m_life = 0;

@@ -236,11 +236,13 @@ namespace Tests
             Pass(30);
             Assert.Matches("txtTimeCount: 01:[23]", Play("wait 0.1"));
 
-            // the magnet pulls an item ahead into the hole for 8 s
-            var apple = apples[2];
-            apple.transform.position = new Vector3(0.5f, 0.3f, 6);
+            // the magnet pulls an item within its reach into the hole for 8 s, not one farther ahead
+            var (near, far) = (apples[2], apples[3]);
+            near.transform.position = new Vector3(0.5f, 0.3f, 2);
+            far.transform.position = new Vector3(0.5f, 0.3f, 6);
             Assert.Contains("[MagnetBarPanel]", Play("click PopupGameplay.btnMagnet\nwait 2.5"));
-            Assert.False(apple.gameObject.activeSelf);
+            Assert.False(near.gameObject.activeSelf);
+            Assert.Equal(6f, far.transform.position.z, 3);
             Elapse("Magnet", 8);
             Assert.DoesNotContain("MagnetBar", Play("wait 0.1"));
 

@@ -74,6 +74,7 @@ namespace Tests
             var row = GameData.Instance.cSVLevelData[1];
             string Json(string url) => File.ReadAllText(Path.Combine(Application.streamingAssetsPath, url + ".json"));
             Assert.Equal(JsonUtility.FromJson<LevelData>(Json(row.URLLevel)).objects.Sum(o => o.posObject.Count), GameObject.FindGameObjectWithTag("ListItem").transform.Cast<Transform>().Count());
+            Assert.All(Object.FindObjectsOfType<ItemControllerOn>(), i => Assert.Equal("duel", i.roomId));
             Assert.Equal(JsonUtility.FromJson<MapData>(Json(row.URLMap)).tiles.Sum(t => t.posObject.Count), GameObject.FindGameObjectWithTag("ListGrid").transform.Cast<Transform>().Count());
 
             Assert.Contains("Time: 00:27", Play("wait 3"));
@@ -104,9 +105,11 @@ namespace Tests
             Assert.Contains("YourScore: 15", screen);
             Assert.Contains("txtSize: Size 1", screen);
             Assert.Contains("txtExp: +5", screen);
+            Assert.Equal(Hole(true).m_scale * 8, CameraController.Instance.GetVirtualCam().m_Lens.OrthographicSize, 2); // the camera follows its own hole's growth
 
             var peer = Hole(false);
             peer.ServerClaimExp(peer.NetworkObject, 20, 1f); // what the peer's device sends when its hole eats
+            Hole(true).ServerClaimExp(peer.NetworkObject, 50, 1f); // a claim for the other player's hole counts for nobody
             screen = Play("wait 0.1");
             Assert.Contains("YourScore: 15", screen);
             Assert.Contains("EnemyScore: 20", screen);

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         public bool isDone { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -26,6 +26,7 @@ namespace UnityEngine.Networking
 
         UnityWebRequest(string url) { this.url = url; }
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
+        public void Dispose() { } // nothing native to release here
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

@@ -118,6 +118,7 @@ public class HoleControllerOn : NetworkBehaviour
         
         sliderLevel.value = 0f;
 
+        NetworkManager.ClientManager.OnClientConnectionState -= HandleClientConnectionState; // a restart runs this again
         NetworkManager.ClientManager.OnClientConnectionState += HandleClientConnectionState;
         rgHole.isKinematic = false;
         
@@ -137,7 +138,7 @@ public class HoleControllerOn : NetworkBehaviour
     }
     void HandleClientConnectionState(FishNet.Transporting.ClientConnectionStateArgs args)
     {
-        if (args.ConnectionState == FishNet.Transporting.LocalConnectionState.Starting)
+        if (args.ConnectionState == FishNet.Transporting.LocalConnectionState.Stopped)
         {
             DisConnect();
         }
@@ -309,7 +310,7 @@ public class HoleControllerOn : NetworkBehaviour
             if (TimeUntilReset(dateTimeStart_Magnet, 8) > TimeSpan.Zero)
             {
                 Singleton<MainCanvas>.Instance.popupGameplay.UpdateSlider(2, TimeUntilReset(dateTimeStart_Magnet, 8));
-                RaycastHit[] hits = Physics.SphereCastAll(transform.position, radius, Vector3.forward, Mathf.Infinity, layerItem);
+                RaycastHit[] hits = Physics.SphereCastAll(transform.position, radius, Vector3.forward, 0f, layerItem);
 
                 foreach (RaycastHit hit in hits)
                 {
@@ -558,7 +559,7 @@ public class HoleControllerOn : NetworkBehaviour
         tweenSlider = DOTween.To(() => sliderLevel.value, x => sliderLevel.value = x, m_currentExp, 0.3f);
         txtSize.text = "Size " + newSize.ToString();
        
-        if(!IsOwner)CameraController.Instance.SetOrthorSizeCamera(scale);
+        if(IsOwner)CameraController.Instance.SetOrthorSizeCamera(scale);
         DOVirtual.DelayedCall(0.4f,() =>
         {
             
@@ -577,7 +578,7 @@ public class HoleControllerOn : NetworkBehaviour
     {
         
         HoleControllerOn ball = playerIdentity.GetComponent<HoleControllerOn>();
-        if (ball == null)
+        if (ball == null || ball != this) // only the calling player's own hole: ownership of this one is required
         {
             return;
         }

@@ -7,7 +7,7 @@ public class TestingFPS : MonoBehaviour
 
     private float deltaTime = 0.0f;
 
-    void FixedUpdate()
+    void Update()
     {
         deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
         float fps = 1.0f / deltaTime;

@@ -158,7 +158,7 @@ public class ShopContent : MonoBehaviour
             LORRIRIXFramework.AdsManager.instance.ShowAds(AdsNetwork.Applovin, AdsType.RewardVideo, AdditionAdsType.General, () => {
                 FirebaseManager.FireBaseLogEvent("ClaimCoin_Ads");
                 DataSaveManager.dailyRewardSaveData.m_claimCoinFreeToday++;
-                DataSaveManager.SavePlayerData();
+                DataSaveManager.SaveDailyRewardData();
                 DataSaveManager.playerSaveData.m_coin += 100;
                 DataSaveManager.SavePlayerData();
                 Singleton<CoinManager>.Instance.UpdateUICoin();

@@ -39,7 +39,7 @@ public class GameData : Singleton<GameData>
     public CSVGift[] cSVGifts;
     public CSVProgress[] cSVProgress;
 
-    // bonus kinds in TypeItem order: coin, flash, add time, upsize, indicator, magnet, freeze
+    // bonus kinds by the id that gifts, quests and the buy popup use: coin, flash, add time, upsize, indicator, magnet, freeze
     public SO_ItemBonus SO_ItemBonusData;
     // tutorials of the boosters upsize, magnet, indicator, freeze
     public SO_ItemBonus SO_Tutorial;

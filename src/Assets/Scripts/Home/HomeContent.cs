@@ -324,7 +324,7 @@ public class HomeContent : MonoBehaviour
             {
                 DataSaveManager.playerSaveData.isInfinityLife = false;
                 DataSaveManager.SavePlayerData();
-                txtTimeLife.text = DataSaveManager.playerSaveData.m_life.ToString();
+                UpdateUILife();
                 GO_InfinitiLife.SetActive(false);
                 txtAmountLife.gameObject.SetActive(true);
             }
@@ -342,7 +342,11 @@ public class HomeContent : MonoBehaviour
                 timeLeft = TimeUntilReset(DataSaveManager.playerSaveData.m_dateTimebonusLife, 30);
                 if (timeLeft <= System.TimeSpan.Zero)
                 {
-                    System.DateTime claimedDate = System.DateTime.Parse(DataSaveManager.playerSaveData.m_dateTimebonusLife);
+                    if (!System.DateTime.TryParse(DataSaveManager.playerSaveData.m_dateTimebonusLife, out System.DateTime claimedDate))
+                    {
+                        claimedDate = System.DateTime.Now; // no wait running: it starts now, as Replay starts it
+                        DataSaveManager.playerSaveData.m_dateTimebonusLife = claimedDate.ToString();
+                    }
 
                     System.TimeSpan timeSinceClaim = System.DateTime.Now - claimedDate;
 
@@ -356,7 +360,7 @@ public class HomeContent : MonoBehaviour
 
                         DataSaveManager.playerSaveData.m_life = newLifeCount;
 
-                        DataSaveManager.playerSaveData.m_dateTimebonusLife = System.DateTime.Now.ToString();
+                        DataSaveManager.playerSaveData.m_dateTimebonusLife = claimedDate.AddSeconds(lifeRegenCount * intervalSeconds).ToString();
 
 
 

@@ -382,7 +382,7 @@ public class GameControllerOn : NetworkBehaviour
 
         if (filePathMap.Contains("://"))
         {
-            UnityWebRequest www = UnityWebRequest.Get(filePathMap);
+            using UnityWebRequest www = UnityWebRequest.Get(filePathMap);
             var op = www.SendWebRequest();
             while (!op.isDone && loopValue <= maxLoop)
             {
@@ -427,7 +427,7 @@ public class GameControllerOn : NetworkBehaviour
 
         if (filePathLevel.Contains("://"))
         {
-            UnityWebRequest www = UnityWebRequest.Get(filePathLevel);
+            using UnityWebRequest www = UnityWebRequest.Get(filePathLevel);
             var op = www.SendWebRequest();
             
             while (!op.isDone && loopValue <= maxLoop)
@@ -498,7 +498,7 @@ public class GameControllerOn : NetworkBehaviour
                 int idObjectTarget = -1;
                 if (levelData.listIdObjectTarget.Contains(objData.name))
                 {
-                    idObjectTarget = -1;
+                    idObjectTarget = levelData.listIdObjectTarget.IndexOf(objData.name);
                 }
 
                 GameObject itemPrefab = ObjectPoolingManager.Instance.GetPrefabOnByName(objData.name);
@@ -511,11 +511,11 @@ public class GameControllerOn : NetworkBehaviour
                     listTF.Add(itemController.transform);
                     if (idObjectTarget != -1)
                     {
-                        itemController.Init(pos.scale, pos.exp, pos.rotation, idObjectTarget, roomId);
+                        itemController.Init(pos.scale, pos.exp, pos.rotation, idObjectTarget, roomID);
                     }
                     else
                     {
-                        itemController.Init(pos.scale, pos.exp, pos.rotation, -1, roomId);
+                        itemController.Init(pos.scale, pos.exp, pos.rotation, -1, roomID);
                     }
                    
                     spawnedObjects.Add(itemObj.GetComponent<NetworkObject>());

@@ -53,7 +53,7 @@ public class GameController : Singleton<GameController>
             string path = Path.Combine(Application.streamingAssetsPath, urls[i] + ".json");
             if (path.Contains("://"))
             {
-                UnityWebRequest www = UnityWebRequest.Get(path);
+                using UnityWebRequest www = UnityWebRequest.Get(path);
                 var op = www.SendWebRequest();
                 yield return new WaitUntil(() => op.isDone);
                 if (www.result == UnityWebRequest.Result.Success) texts[i] = www.downloadHandler.text;

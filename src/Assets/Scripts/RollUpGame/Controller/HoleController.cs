@@ -477,7 +477,7 @@ public class HoleController : MonoBehaviour
             {
                 Singleton<MainCanvas>.Instance.popupGameplay.UpdateSlider(2, TimeUntilReset(dateTimeStart_Magnet, 8));
 
-                RaycastHit[] listHit = Physics.SphereCastAll(transform.position, radian, Vector3.forward, Mathf.Infinity, layerItem);
+                RaycastHit[] listHit = Physics.SphereCastAll(transform.position, radian, Vector3.forward, 0f, layerItem);
                 foreach (RaycastHit hit in listHit)
                 {
                     Transform hitTransform = hit.transform;
@@ -553,13 +553,13 @@ public class HoleController : MonoBehaviour
         {
             if (TimeUntilReset(dateTimeStart_Flash, 15) > TimeSpan.Zero)
             {
-                this.m_speed = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed + 0.03f;
+                this.m_speed = (Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed + 0.03f) / Time.fixedDeltaTime;
             }
             else
             {
                 isFlash = false;
                 this.VFX_Flash.gameObject.SetActive(false);
-                this.m_speed = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed;
+                this.m_speed = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed / Time.fixedDeltaTime;
             }
         }
     }

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // The home screen's jobs (issue 4), played through the example's Home scene.
+    // The home screen's jobs, played through the example's Home scene.
     public class HomeTests : Game
     {
         readonly List<string> log = new List<string>();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The solo level (issue 5), played through the example's GamePlay scene.
+    // The solo level, played through the example's GamePlay scene.
     public class LevelTests : Game
     {
         static GameController Level => GameController.Instance;

@@ -547,27 +547,26 @@ public class HoleControllerOn : NetworkBehaviour
     [ObserversRpc]
     private void ClientUpSize(NetworkConnection ownerConn,int newSize, float newScale, int exp,float speed)
     {
-        float scale = newScale;
         VFX_LevelUp.Clear();
         VFX_LevelUp.Play();
         m_currentSize = newSize;
         m_currentExp = exp;
         m_speed = speed;
-        m_scale = scale;
+        m_scale = newScale;
         sliderLevel.maxValue = GameData.Instance.cSVHoleDatas[newSize].ExpToUpSize;
         tweenSlider?.Kill();
         tweenSlider = DOTween.To(() => sliderLevel.value, x => sliderLevel.value = x, m_currentExp, 0.3f);
         txtSize.text = "Size " + newSize.ToString();
        
-        if(IsOwner)CameraController.Instance.SetOrthorSizeCamera(scale);
+        if(IsOwner)CameraController.Instance.SetOrthorSizeCamera(newScale);
         DOVirtual.DelayedCall(0.4f,() =>
         {
             
-        transform.DOScale(new Vector3(scale * 1.2f, 1, scale * 1.2f), 0.2f).OnComplete(() =>
+        transform.DOScale(new Vector3(newScale * 1.2f, 1, newScale * 1.2f), 0.2f).OnComplete(() =>
             {
-                transform.DOScale(new Vector3(scale, 1, scale), 0.1f).OnComplete(()=>
+                transform.DOScale(new Vector3(newScale, 1, newScale), 0.1f).OnComplete(()=>
                 {
-                    transform.localScale = new Vector3(scale, 1, scale);
+                    transform.localScale = new Vector3(newScale, 1, newScale);
                 });
             }); ;
         });
@@ -577,15 +576,15 @@ public class HoleControllerOn : NetworkBehaviour
     public void ServerClaimExp(NetworkObject playerIdentity, int expBonus, float scale)
     {
         
-        HoleControllerOn ball = playerIdentity.GetComponent<HoleControllerOn>();
-        if (ball == null || ball != this) // only the calling player's own hole: ownership of this one is required
+        HoleControllerOn hole = playerIdentity.GetComponent<HoleControllerOn>();
+        if (hole == null || hole != this) // only the calling player's own hole: ownership of this one is required
         {
             return;
         }
 
-        ball.m_currentExp += expBonus;
-        ball.ClientUpdateExp(ball.Owner, ball.m_currentExp);
-        GameControllerOn.Instance.UpdatePlayerScore(ball.Owner,expBonus);
+        hole.m_currentExp += expBonus;
+        hole.ClientUpdateExp(hole.Owner, hole.m_currentExp);
+        GameControllerOn.Instance.UpdatePlayerScore(hole.Owner,expBonus);
         
         ObserversSpawnTextExp(playerIdentity, expBonus, scale);
         ObserversUpdateUI(m_currentSize, m_currentExp, GameData.Instance.cSVHoleDatas[m_currentSize].ExpToUpSize);
@@ -652,13 +651,13 @@ public class HoleControllerOn : NetworkBehaviour
     }
 
     [TargetRpc]
-    void ClientUpdateExp(NetworkConnection ownerConn,int expBonus)
+    void ClientUpdateExp(NetworkConnection ownerConn,int currentExp)
     {
         if (!IsOwner || ownerConn != Owner)
         {
             return;
         }
-        m_currentExp = expBonus;
+        m_currentExp = currentExp;
     }
     [ObserversRpc]
     public void ClientSetScale(NetworkConnection ownerConn,float scale)

@@ -161,7 +161,7 @@ public class HomeOnMn : MonoBehaviour
 			playBtn.gameObject.SetActive(true);
 			ipAddressInputField.gameObject.SetActive(true);
 			portInputField.gameObject.SetActive(true);
-			roomPanel.gameObject.SetActive(false);
+			roomPanel.SetActive(false);
 		}
 	}
 
@@ -172,7 +172,7 @@ public class HomeOnMn : MonoBehaviour
 		playBtn.gameObject.SetActive(false);
 		ipAddressInputField.gameObject.SetActive(false);
 		portInputField.gameObject.SetActive(false);
-		roomPanel.gameObject.SetActive(true);
+		roomPanel.SetActive(true);
 	}
 
 	public void OnClosePopupModeChoosen()

@@ -5,19 +5,19 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
 {
     public float effectDuration = 2.5f;
 
-    float d;
+    float timeLeft;
 
     void OnEnable()
     {
-        d = effectDuration;
+        timeLeft = effectDuration;
     }
 
     void Update()
     {
-        if (d > 0)
+        if (timeLeft > 0)
         {
-            d -= Time.deltaTime;
-            if (d <= 0)
+            timeLeft -= Time.deltaTime;
+            if (timeLeft <= 0)
             {
                 GetComponent<ParticleSystem>().Stop(true); //stop the effect, let it fade out
                 var trans = gameObject.GetComponent<CFX_Demo_Translate>();//and disable translator if there is one

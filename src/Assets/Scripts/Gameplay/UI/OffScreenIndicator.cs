@@ -46,15 +46,15 @@ public class OffScreenIndicator : MonoBehaviour
     }
     public void InitListIndicator()
     {
-        int m_Count = ListIndicator.Count;
+        int indicatorCount = ListIndicator.Count;
         foreach(var item in MainCanvas.Instance.popupGameplay.itemTargets)
         {
-            if(m_Count == 8){
+            if(indicatorCount == 8){
                 break;
             }
             for(int i = 0; i < item.listTF_Item.Count;i++)
             {
-                if(m_Count == 8)break;
+                if(indicatorCount == 8)break;
                 if (ListIndicator.FindIndex(x => x.target == item.listTF_Item[i]) == -1)
                 {
                     Indicator indicator = ObjectPoolingManager.Instance.SpawnPooling(GO_Indicator.name, this.transform.position).GetComponent<Indicator>();
@@ -63,7 +63,7 @@ public class OffScreenIndicator : MonoBehaviour
               
                     indicator.transform.localPosition = Vector3.zero;
                     ListIndicator.Add(indicator);
-                    m_Count++;
+                    indicatorCount++;
                 }
             }
         }

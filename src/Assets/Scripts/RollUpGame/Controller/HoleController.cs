@@ -78,13 +78,13 @@ public class HoleController : MonoBehaviour
             Singleton<GameData>.Instance.cSVSkinHoles,
             x => x.ID == DataSaveManager.playerSaveData.idChosen_skinhole
         );
-        GameObject instantiatedSkid = Instantiate(
+        GameObject instantiatedSkin = Instantiate(
             Resources.Load<GameObject>(Singleton<GameData>.Instance.cSVSkinHoles[indexSkin].URL_Prefab),
             transform
         ).gameObject;
-        instantiatedSkid.transform.SetParent(TF_Skin);
-        instantiatedSkid.transform.localPosition = Vector3.zero;
-        instantiatedSkid.transform.localScale = Vector3.one;
+        instantiatedSkin.transform.SetParent(TF_Skin);
+        instantiatedSkin.transform.localPosition = Vector3.zero;
+        instantiatedSkin.transform.localScale = Vector3.one;
 
         if (isBot)
         {
@@ -414,7 +414,7 @@ public class HoleController : MonoBehaviour
         this.tweenSlider.Kill();
         this.sliderLevel.maxValue = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].ExpToUpSize;
 
-        this.m_speed = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed * 1f / Time.fixedDeltaTime;
+        this.m_speed = Singleton<GameData>.Instance.cSVHoleDatas[m_currentSize].Speed / Time.fixedDeltaTime;
 
         // Cập nhật tốc độ nếu là bot
         if (isBot && agent)
@@ -469,7 +469,7 @@ public class HoleController : MonoBehaviour
     {
         if (isMagnet)
         {
-            float radian = 2 * m_scale;
+            float radius = 2 * m_scale;
             float speed = 3;
             float range = 1;
 
@@ -477,7 +477,7 @@ public class HoleController : MonoBehaviour
             {
                 Singleton<MainCanvas>.Instance.popupGameplay.UpdateSlider(2, TimeUntilReset(dateTimeStart_Magnet, 8));
 
-                RaycastHit[] listHit = Physics.SphereCastAll(transform.position, radian, Vector3.forward, 0f, layerItem);
+                RaycastHit[] listHit = Physics.SphereCastAll(transform.position, radius, Vector3.forward, 0f, layerItem);
                 foreach (RaycastHit hit in listHit)
                 {
                     Transform hitTransform = hit.transform;

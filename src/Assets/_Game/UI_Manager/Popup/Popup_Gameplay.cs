@@ -353,6 +353,6 @@ public class PopupGameplay : MonoBehaviour
 
     public void UpdateSlider(int index, TimeSpan timeSpan)
     {
-        ListProgressBooster[index].fillAmount = 1 - (1 - ((float)timeSpan.TotalMilliseconds / 8000));
+        ListProgressBooster[index].fillAmount = (float)timeSpan.TotalMilliseconds / 8000;
     }
 }

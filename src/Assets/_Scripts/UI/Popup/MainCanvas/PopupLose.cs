@@ -18,8 +18,8 @@ public class PopupLose : Popup
     {
         base.OnEnable();
         FirebaseManager.FireBaseLogEvent("Lose_Level_" + (DataSaveManager.playerSaveData.m_level + 1).ToString());
-        txtAmountAddTime.text = DataSaveManager.playerSaveData.m_addtime.ToString() ?? "";
-        txtAmountFlash.text = DataSaveManager.playerSaveData.m_flash.ToString() ?? "";
+        txtAmountAddTime.text = DataSaveManager.playerSaveData.m_addtime.ToString();
+        txtAmountFlash.text = DataSaveManager.playerSaveData.m_flash.ToString();
         if (DataSaveManager.playerSaveData.m_addtime > 0)
         {
             btnSelectAddTime.interactable = true;

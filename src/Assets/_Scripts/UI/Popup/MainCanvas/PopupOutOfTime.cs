@@ -63,9 +63,9 @@ public class PopupOutOfTime : Popup
     }
     private void UpdateUI()
     {
-        var _popupGamePlay = Singleton<MainCanvas>.Instance.popupGameplay.itemTargets;
+        var itemTargets = Singleton<MainCanvas>.Instance.popupGameplay.itemTargets;
         foreach (Transform old in TF_ContentTargetItem) ObjectPoolingManager.Instance.DespawnPool(old.gameObject);
-        foreach (ItemTarget itemTarget in _popupGamePlay)
+        foreach (ItemTarget itemTarget in itemTargets)
         {
             ItemTargetEndGame itemTargetEndGame = ObjectPoolingManager.Instance.SpawnPooling(Prefab_ItemTarget.name, transform.position).GetComponent<ItemTargetEndGame>();
             itemTargetEndGame.transform.SetParent(TF_ContentTargetItem);

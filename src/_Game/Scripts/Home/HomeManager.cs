@@ -213,8 +213,7 @@ public class HomeManager : Singleton<HomeManager>
     {
         DateTime now = DateTime.Now;
         DateTime midnight = now.Date.AddDays(1);
-        TimeSpan timeUntilReset = midnight - now;
-        return timeUntilReset;
+        return midnight - now;
     }
 
     public void UpdateProfile()

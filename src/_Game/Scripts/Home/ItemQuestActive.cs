@@ -22,11 +22,11 @@ public class ItemQuestActive : MonoBehaviour
     private Tween tweenShake;
 
 
-    public void Init(int id,int indexQuest, bool isN)
+    public void Init(int id,int indexQuest, bool isNightQuest)
     {
         m_id = id;
         m_indexQuest = indexQuest;
-        isNight = isN;
+        isNight = isNightQuest;
         txtTitle.text = GameData.Instance.cSVQuestDatas[m_id].TextQuest;
 
         amountToDoneQuest = GameData.Instance.cSVQuestDatas[m_id].Amount;
@@ -207,15 +207,13 @@ public class ItemQuestActive : MonoBehaviour
 
     public bool IsWithinTimeRangeNoon()
     {
-        DateTime startTime = DateTime.Now;
-        int hour = startTime.Hour;
+        int hour = DateTime.Now.Hour;
         return hour >= 11 && hour < 15;
     }
 
     public bool IsWithinTimeRangeNight()
     {
-        DateTime startTime = DateTime.Now;
-        int hour = startTime.Hour;
+        int hour = DateTime.Now.Hour;
         return hour >= 19 && hour < 22;
     }
 }

@@ -16,8 +16,8 @@ public class PopupClaimTreasure : Popup
             if (i < amountGift)
             {
                 listItemGift[i].gameObject.SetActive(true);
-                int y = UnityEngine.Random.Range(0, 7);
-                listItemGift[i].Init(y, GameData.Instance.SO_ItemBonusData.itemBonusDatas[y].spr, levelGift);
+                int idItem = UnityEngine.Random.Range(0, 7);
+                listItemGift[i].Init(idItem, GameData.Instance.SO_ItemBonusData.itemBonusDatas[idItem].spr, levelGift);
             }
             else
             {

@@ -123,12 +123,12 @@ public class PopupDailyReward : Popup
     }
     bool IsNewDay()
     {
-        string m_lastClaimed = DataSaveManager.dailyRewardSaveData.LastClaimDate;
-        if (string.IsNullOrEmpty(m_lastClaimed))
+        string lastClaimDate = DataSaveManager.dailyRewardSaveData.LastClaimDate;
+        if (string.IsNullOrEmpty(lastClaimDate))
         {
             return true;
         }
-        if (DateTime.TryParse(m_lastClaimed, out DateTime parsedDate))
+        if (DateTime.TryParse(lastClaimDate, out DateTime parsedDate))
         {
             return DateTime.Now.Date > parsedDate.Date;
         }

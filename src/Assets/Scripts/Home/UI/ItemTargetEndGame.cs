@@ -6,12 +6,12 @@ public class ItemTargetEndGame : MonoBehaviour
     public Image img;
     [SerializeField] private GameObject GO_Tick;
     [SerializeField] private TextMeshProUGUI txtAmount;
-    public void Init(string id, int m_amount)
+    public void Init(string id, int amount)
     {
         img.sprite = Resources.Load<Sprite>("Textures/Item/" + id);
 
-        txtAmount.text = m_amount.ToString() + "";
-        if (m_amount <= 0)
+        txtAmount.text = amount.ToString();
+        if (amount <= 0)
         {
             txtAmount.gameObject.SetActive(false);
             GO_Tick.SetActive(true);

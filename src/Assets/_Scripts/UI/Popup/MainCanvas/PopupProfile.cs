@@ -109,9 +109,9 @@ public class PopupProfile : Popup
 
 
 
-    public void OpenPopupBuy(Sprite sprAvatar, int pr,string id)
+    public void OpenPopupBuy(Sprite sprAvatar, int avatarPrice,string id)
     {
-        price = pr;
+        price = avatarPrice;
         idItemBuy = id;
         txtPrice.text = price.ToString();
         imgAvatar.sprite = sprAvatar;
